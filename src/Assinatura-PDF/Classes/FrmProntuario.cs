@@ -69,9 +69,9 @@ namespace Assinatura_PDF.Classes
             // parametros de assinatura
             PdfSignatureAppearance appearance = stamper.SignatureAppearance;
             appearance.SetVisibleSignature(new iTextSharp.text.Rectangle(100, 100, 250, 150), reader.NumberOfPages, "Signature");
-            appearance.SignatureRenderingMode = PdfSignatureAppearance.RenderingMode.NAME_AND_DESCRIPTION;
+            appearance.Render = PdfSignatureAppearance.SignatureRender.NameAndDescription;
             // Assinatura
-            MakeSignature.SignDetached(appearance, pks, chain, null, null, null, 0, CryptoStandard.CMS);
+            MakeSignature.SignDetached(appearance, pks, chain, null, null, null, 0, CryptoStandard.Cms);
 
             // nao esquecer de fechar os streams
             stamper.Close();
@@ -111,9 +111,9 @@ namespace Assinatura_PDF.Classes
             // parametros de assinatura
             PdfSignatureAppearance appearance = stamper.SignatureAppearance;
             appearance.SetVisibleSignature(new iTextSharp.text.Rectangle(100, 100, 250, 150), reader.NumberOfPages, "Signature");
-            appearance.SignatureRenderingMode = PdfSignatureAppearance.RenderingMode.NAME_AND_DESCRIPTION;
+            appearance.Render = PdfSignatureAppearance.SignatureRender.NameAndDescription;
             // Assinatura
-            MakeSignature.SignDetached(appearance, pks, chain, null, null, null, 0, CryptoStandard.CMS);
+            MakeSignature.SignDetached(appearance, pks, chain, null, null, null, 0, CryptoStandard.Cms);
 
             // nao esquecer de fechar os streams
             stamper.Close();
@@ -153,9 +153,9 @@ namespace Assinatura_PDF.Classes
             // parametros de assinatura
             PdfSignatureAppearance appearance = stamper.SignatureAppearance;
             appearance.SetVisibleSignature(new iTextSharp.text.Rectangle(100, 100, 250, 150), reader.NumberOfPages, "Signature");
-            appearance.SignatureRenderingMode = PdfSignatureAppearance.RenderingMode.NAME_AND_DESCRIPTION;
+            appearance.Render = PdfSignatureAppearance.SignatureRender.NameAndDescription;
             // Assinatura
-            MakeSignature.SignDetached(appearance, pks, chain, null, null, null, 0, CryptoStandard.CMS);
+            MakeSignature.SignDetached(appearance, pks, chain, null, null, null, 0, CryptoStandard.Cms);
 
             // nao esquecer de fechar os streams
             stamper.Close();
@@ -195,9 +195,9 @@ namespace Assinatura_PDF.Classes
             // parametros de assinatura
             PdfSignatureAppearance appearance = stamper.SignatureAppearance;
             appearance.SetVisibleSignature(new iTextSharp.text.Rectangle(100, 100, 250, 150), reader.NumberOfPages, "Signature");
-            appearance.SignatureRenderingMode = PdfSignatureAppearance.RenderingMode.NAME_AND_DESCRIPTION;
+            appearance.Render = PdfSignatureAppearance.SignatureRender.NameAndDescription;
             // Assinatura
-            MakeSignature.SignDetached(appearance, pks, chain, null, null, null, 0, CryptoStandard.CMS);
+            MakeSignature.SignDetached(appearance, pks, chain, null, null, null, 0, CryptoStandard.Cms);
 
             // nao esquecer de fechar os streams
             stamper.Close();

@@ -1,0 +1,7 @@
+namespace Assinatura_PDF.Classes
+{
+    public class Constante
+    {
+        public static Usuario usuario;
+    }
+}

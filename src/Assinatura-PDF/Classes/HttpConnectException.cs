@@ -1,0 +1,11 @@
+using System;
+
+namespace Assinatura_PDF.Classes
+{
+    public class HttpConnectException : Exception
+    {
+        public HttpConnectException(string mensagem) : base(mensagem)
+        {
+        }
+    }
+}

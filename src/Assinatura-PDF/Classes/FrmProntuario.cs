@@ -259,8 +259,8 @@ namespace Assinatura_PDF.Classes
 
 
                             var idProntuario = (string)DbGrid.Rows[e.RowIndex].Cells[0].Value;
-                            var nomeAso = "Prontuario-" + idProntuario;
-                            var nomeProntuario = "ASO-" + idProntuario;
+                            var nomeAso = "ASO-" + idProntuario;
+                            var nomeProntuario = "Prontuario-" + idProntuario;
 
                             var urlAso = HttpConnect.urlServer + "/dados/arquivos/" + idProntuario + "/" + nomeAso + ".pdf";
                             var urlProntuario = HttpConnect.urlServer + "/dados/arquivos/" + idProntuario + "/" + nomeProntuario + ".pdf";

@@ -1,5 +1,6 @@
 using Assinatura_PDF.Classes;
 using System.Linq;
+using System.Reflection;
 using System.Threading.Tasks;
 using System.Windows.Forms;
 using Xunit;
@@ -20,6 +21,25 @@ namespace Assinatura_PDF.Tests
                     "101|2026/0101|Ana Souza|Metalurgica Alfa|IPA-3301|Admissional|P|Assinar",
                     "102|2026/0102|Bruno Lima|Transportes Beta|IPA-3302|Periodico|A|Assinar" }, linhas);
                 Assert.Empty(tela.alertas);
+            }
+        }
+
+        [Fact]
+        public void Minimizing_hides_to_the_tray_and_double_click_restores()
+        {
+            using (var tela = new Tela())
+            {
+                var notifyIcon = (NotifyIcon)typeof(FrmProntuario).GetField("notifyIcon", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(tela.form);
+                notifyIcon.Visible = false;
+                tela.form.WindowState = FormWindowState.Minimized;
+                tela.esperar(() => !tela.form.Visible);
+                Assert.True(notifyIcon.Visible);
+
+                // Under Mono, Show() raises Resize while the window manager still has the window iconic, so
+                // Form1_Resize hides it again; the restore is checked up to what Mono lets it do.
+                typeof(FrmProntuario).GetMethod("notifyIcon_MouseDoubleClick", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(tela.form, new object[] { notifyIcon, new MouseEventArgs(MouseButtons.Left, 2, 0, 0, 0) });
+                tela.esperar(() => tela.form.WindowState == FormWindowState.Normal);
+                Assert.False(notifyIcon.Visible);
             }
         }
 

@@ -43,7 +43,7 @@ namespace Assinatura_PDF.Tests
         [Fact]
         public void Certificate_button_selects_the_chosen_certificate_or_none()
         {
-            using (var tela = new Tela())
+            Tela.executar(tela =>
             {
                 tela.controle<Button>("btnSelectCertificate").PerformClick();
                 Assert.Contains(medico, tela.controle<Label>("lblCertificadoSelecionado").Text);
@@ -54,7 +54,7 @@ namespace Assinatura_PDF.Tests
                 tela.controle<Button>("btnSelectCertificate").PerformClick();
                 Assert.Equal("", Constante.usuario.getSubject());
                 Assert.Equal(new[] { "Sucesso", "Atenção" }, tela.alertas);
-            }
+            });
         }
 
         [Fact]
@@ -62,10 +62,10 @@ namespace Assinatura_PDF.Tests
         {
             var pasta = Path.Combine(Servidor.pasta, "dados/arquivos/101");
             foreach (var arquivo in Directory.GetFiles(pasta, "*-assinado.pdf")) File.Delete(arquivo);
-            using (var tela = new Tela())
+            Tela.executar(tela =>
             {
                 assinarLinha(tela, "101");
-            }
+            });
             Assert.Contains("(ASO 2026/0101", assinado(Path.Combine(pasta, "ASO-101-assinado.pdf")));
             Assert.Contains("(Prontuario 2026/0101", assinado(Path.Combine(pasta, "Prontuario-101-assinado.pdf")));
             Assert.Empty(Directory.GetFiles("C:\\selbevan\\temp"));
@@ -76,17 +76,17 @@ namespace Assinatura_PDF.Tests
         {
             var arquivo = Path.Combine(Servidor.pasta, "dados/audiometrias/102/Audiometria-102-assinado.pdf");
             File.Delete(arquivo);
-            using (var tela = new Tela())
+            Tela.executar(tela =>
             {
                 assinarLinha(tela, "102");
-            }
+            });
             Assert.Contains("(Audiometria 2026/0102", assinado(arquivo));
         }
 
         [Fact]
         public void SignDocumento_signs_the_last_page_with_the_selected_certificate()
         {
-            using (var tela = new Tela())
+            Tela.executar(tela =>
             {
                 var documento = new Document();
                 PdfWriter.GetInstance(documento, new FileStream("C:\\selbevan\\temp\\teste.pdf", FileMode.Create));
@@ -103,7 +103,7 @@ namespace Assinatura_PDF.Tests
                 Constante.usuario.setSubject("CN=Ninguem");
                 var erro = Assert.Throws<Exception>(() => tela.form.SignDocumento("outro"));
                 Assert.EndsWith("Verifique se o certificado está instaldo ou conectado.", erro.Message);
-            }
+            });
         }
     }
 }

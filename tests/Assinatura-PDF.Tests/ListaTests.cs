@@ -12,7 +12,7 @@ namespace Assinatura_PDF.Tests
         [Fact]
         public void Shown_form_lists_the_users_documents_to_sign()
         {
-            using (var tela = new Tela())
+            Tela.executar(tela =>
             {
                 var grid = tela.controle<DataGridView>("DbGrid");
                 tela.esperar(() => grid.Rows.Count > 0);
@@ -21,13 +21,13 @@ namespace Assinatura_PDF.Tests
                     "101|2026/0101|Ana Souza|Metalurgica Alfa|IPA-3301|Admissional|P|Assinar",
                     "102|2026/0102|Bruno Lima|Transportes Beta|IPA-3302|Periodico|A|Assinar" }, linhas);
                 Assert.Empty(tela.alertas);
-            }
+            });
         }
 
         [Fact]
         public void Minimizing_hides_to_the_tray_and_double_click_restores()
         {
-            using (var tela = new Tela())
+            Tela.executar(tela =>
             {
                 var notifyIcon = (NotifyIcon)typeof(FrmProntuario).GetField("notifyIcon", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(tela.form);
                 notifyIcon.Visible = false;
@@ -40,7 +40,7 @@ namespace Assinatura_PDF.Tests
                 typeof(FrmProntuario).GetMethod("notifyIcon_MouseDoubleClick", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(tela.form, new object[] { notifyIcon, new MouseEventArgs(MouseButtons.Left, 2, 0, 0, 0) });
                 tela.esperar(() => tela.form.WindowState == FormWindowState.Normal);
                 Assert.False(notifyIcon.Visible);
-            }
+            });
         }
 
         [Fact]

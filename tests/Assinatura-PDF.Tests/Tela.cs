@@ -1,10 +1,12 @@
 using Assinatura_PDF.Classes;
 using System;
+using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Net.Sockets;
+using System.Runtime.ExceptionServices;
 using System.Threading;
 using System.Windows.Forms;
 using Xunit;
@@ -54,13 +56,47 @@ namespace Assinatura_PDF.Tests
         public bool escolherCertificado = true;
         private readonly System.Windows.Forms.Timer timer = new System.Windows.Forms.Timer { Interval = 100 };
 
-        public Tela()
+        private Tela()
         {
             Program.iniciar();
             form = new FrmProntuario();
             timer.Tick += responderDialogos;
             timer.Start();
             form.Show();
+        }
+
+        // Under Mono the forms' async continuations go back to the thread that made the first control of
+        // the process, as in the program, where one thread runs them all. xunit moves the tests between
+        // threads, so each test drives its form on this one thread.
+        private static readonly BlockingCollection<Action> fila = new BlockingCollection<Action>();
+
+        static Tela()
+        {
+            var thread = new Thread(() => { foreach (var acao in fila.GetConsumingEnumerable()) acao(); }) { IsBackground = true };
+            thread.SetApartmentState(ApartmentState.STA);
+            thread.Start();
+        }
+
+        public static void executar(Action<Tela> teste)
+        {
+            ExceptionDispatchInfo erro = null;
+            using (var fim = new ManualResetEventSlim())
+            {
+                fila.Add(() =>
+                {
+                    try
+                    {
+                        using (var tela = new Tela()) teste(tela);
+                    }
+                    catch (Exception ex)
+                    {
+                        erro = ExceptionDispatchInfo.Capture(ex);
+                    }
+                    fim.Set();
+                });
+                fim.Wait();
+            }
+            erro?.Throw();
         }
 
         public T controle<T>(string nome) where T : Control

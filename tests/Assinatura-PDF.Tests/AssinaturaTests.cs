@@ -84,7 +84,7 @@ namespace Assinatura_PDF.Tests
         }
 
         [Fact]
-        public void SignDocumento_signs_the_last_page_with_the_selected_certificate()
+        public void Each_Sign_method_signs_the_last_page_with_the_selected_certificate()
         {
             Tela.executar(tela =>
             {
@@ -96,8 +96,13 @@ namespace Assinatura_PDF.Tests
                 documento.Add(new Paragraph("Pagina 2"));
                 documento.Close();
 
-                tela.form.SignDocumento("teste");
-                Assert.Contains("(Pagina 1)", assinado("C:\\selbevan\\temp\\teste-assinado.pdf"));
+                var metodos = new Action<string>[] { tela.form.SignDocumento, tela.form.SignProntuario, tela.form.SignAso, tela.form.SignAudiometria };
+                for (var i = 0; i < metodos.Length; i++)
+                {
+                    File.Copy("C:\\selbevan\\temp\\teste.pdf", "C:\\selbevan\\temp\\teste" + i + ".pdf", true);
+                    metodos[i]("teste" + i);
+                    Assert.Contains("(Pagina 1)", assinado("C:\\selbevan\\temp\\teste" + i + "-assinado.pdf"));
+                }
 
                 File.Copy("C:\\selbevan\\temp\\teste.pdf", "C:\\selbevan\\temp\\outro.pdf", true);
                 Constante.usuario.setSubject("CN=Ninguem");

@@ -7,8 +7,7 @@ namespace System.Security.Cryptography.X509Certificates
 {
     public enum X509SelectionFlag
     {
-        SingleSelection,
-        MultiSelection
+        SingleSelection
     }
 
     public static class X509Certificate2UI

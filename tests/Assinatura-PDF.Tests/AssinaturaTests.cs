@@ -62,10 +62,7 @@ namespace Assinatura_PDF.Tests
         {
             var pasta = Path.Combine(Servidor.pasta, "dados/arquivos/101");
             foreach (var arquivo in Directory.GetFiles(pasta, "*-assinado.pdf")) File.Delete(arquivo);
-            Tela.executar(tela =>
-            {
-                assinarLinha(tela, "101");
-            });
+            Tela.executar(tela => assinarLinha(tela, "101"));
             Assert.Contains("(ASO 2026/0101", assinado(Path.Combine(pasta, "ASO-101-assinado.pdf")));
             Assert.Contains("(Prontuario 2026/0101", assinado(Path.Combine(pasta, "Prontuario-101-assinado.pdf")));
             Assert.Empty(Directory.GetFiles("C:\\selbevan\\temp"));
@@ -76,10 +73,7 @@ namespace Assinatura_PDF.Tests
         {
             var arquivo = Path.Combine(Servidor.pasta, "dados/audiometrias/102/Audiometria-102-assinado.pdf");
             File.Delete(arquivo);
-            Tela.executar(tela =>
-            {
-                assinarLinha(tela, "102");
-            });
+            Tela.executar(tela => assinarLinha(tela, "102"));
             Assert.Contains("(Audiometria 2026/0102", assinado(arquivo));
         }
 

@@ -23,6 +23,7 @@ namespace Assinatura_PDF.Tests
             var nome = reader.AcroFields.GetSignatureNames().Single();
             var pkcs7 = reader.AcroFields.VerifySignature(nome);
             Assert.True(pkcs7.Verify());
+            Assert.Equal("SHA256", pkcs7.GetHashAlgorithm());
             Assert.Contains(medico, pkcs7.SigningCertificate.SubjectDN.ToString());
             Assert.Equal(reader.NumberOfPages, (int)reader.AcroFields.GetFieldPositions(nome)[0]);
             var texto = Encoding.ASCII.GetString(reader.GetPageContent(1));
@@ -102,6 +103,7 @@ namespace Assinatura_PDF.Tests
                 Constante.usuario.setSubject("CN=Ninguem");
                 var erro = Assert.Throws<Exception>(() => tela.form.SignDocumento("outro"));
                 Assert.EndsWith("Verifique se o certificado está instaldo ou conectado.", erro.Message);
+
             });
         }
     }

@@ -65,7 +65,7 @@ namespace Assinatura_PDF.Classes
 
             X509CertificateParser cp = new X509CertificateParser();
             Org.BouncyCastle.X509.X509Certificate[] chain = new Org.BouncyCastle.X509.X509Certificate[] { cp.ReadCertificate(cert.RawData) };
-            IExternalSignature pks = new X509Certificate2Signature(cert, "SHA-1");
+            IExternalSignature pks = new X509Certificate2Signature(cert, "SHA-256");
             // parametros de assinatura
             PdfSignatureAppearance appearance = stamper.SignatureAppearance;
             appearance.SetVisibleSignature(new iTextSharp.text.Rectangle(100, 100, 250, 150), reader.NumberOfPages, "Signature");
@@ -107,7 +107,7 @@ namespace Assinatura_PDF.Classes
 
             X509CertificateParser cp = new X509CertificateParser();
             Org.BouncyCastle.X509.X509Certificate[] chain = new Org.BouncyCastle.X509.X509Certificate[] { cp.ReadCertificate(cert.RawData) };
-            IExternalSignature pks = new X509Certificate2Signature(cert, "SHA-1");
+            IExternalSignature pks = new X509Certificate2Signature(cert, "SHA-256");
             // parametros de assinatura
             PdfSignatureAppearance appearance = stamper.SignatureAppearance;
             appearance.SetVisibleSignature(new iTextSharp.text.Rectangle(100, 100, 250, 150), reader.NumberOfPages, "Signature");
@@ -149,7 +149,7 @@ namespace Assinatura_PDF.Classes
 
             X509CertificateParser cp = new X509CertificateParser();
             Org.BouncyCastle.X509.X509Certificate[] chain = new Org.BouncyCastle.X509.X509Certificate[] { cp.ReadCertificate(cert.RawData) };
-            IExternalSignature pks = new X509Certificate2Signature(cert, "SHA-1");
+            IExternalSignature pks = new X509Certificate2Signature(cert, "SHA-256");
             // parametros de assinatura
             PdfSignatureAppearance appearance = stamper.SignatureAppearance;
             appearance.SetVisibleSignature(new iTextSharp.text.Rectangle(100, 100, 250, 150), reader.NumberOfPages, "Signature");
@@ -191,7 +191,7 @@ namespace Assinatura_PDF.Classes
 
             X509CertificateParser cp = new X509CertificateParser();
             Org.BouncyCastle.X509.X509Certificate[] chain = new Org.BouncyCastle.X509.X509Certificate[] { cp.ReadCertificate(cert.RawData) };
-            IExternalSignature pks = new X509Certificate2Signature(cert, "SHA-1");
+            IExternalSignature pks = new X509Certificate2Signature(cert, "SHA-256");
             // parametros de assinatura
             PdfSignatureAppearance appearance = stamper.SignatureAppearance;
             appearance.SetVisibleSignature(new iTextSharp.text.Rectangle(100, 100, 250, 150), reader.NumberOfPages, "Signature");

@@ -100,10 +100,15 @@ namespace Assinatura_PDF.Tests
                 }
 
                 File.Copy("C:\\selbevan\\temp\\teste.pdf", "C:\\selbevan\\temp\\outro.pdf", true);
+                var subject = Constante.usuario.getSubject();
                 Constante.usuario.setSubject("CN=Ninguem");
                 var erro = Assert.Throws<Exception>(() => tela.form.SignDocumento("outro"));
                 Assert.EndsWith("Verifique se o certificado está instaldo ou conectado.", erro.Message);
 
+                // The failed signing leaves no file open: the same document signs once the certificate is found.
+                Constante.usuario.setSubject(subject);
+                tela.form.SignDocumento("outro");
+                Assert.Contains("(Pagina 1)", assinado("C:\\selbevan\\temp\\outro-assinado.pdf"));
             });
         }
     }

@@ -38,169 +38,205 @@ namespace Assinatura_PDF.Classes
 
         public void SignDocumento(string nomeDocumento) {
             PdfReader reader = new PdfReader("C:\\selbevan\\temp\\" + nomeDocumento + ".pdf");
-            PdfStamper stamper = PdfStamper.CreateSignature(reader, new FileStream("C:\\selbevan\\temp\\" + nomeDocumento + "-assinado.pdf", FileMode.Create), '\0');
-
-            if (Constante.usuario.getSubject().Length == 0)
+            FileStream saida = new FileStream("C:\\selbevan\\temp\\" + nomeDocumento + "-assinado.pdf", FileMode.Create);
+            try
             {
-                if (!selectedCertificate())
+                PdfStamper stamper = PdfStamper.CreateSignature(reader, saida, '\0');
+
+                if (Constante.usuario.getSubject().Length == 0)
                 {
-                    throw new Exception("Erro ao assinar documentos. Certificado não selecionado.");
+                    if (!selectedCertificate())
+                    {
+                        throw new Exception("Erro ao assinar documentos. Certificado não selecionado.");
+                    }
                 }
+                X509Certificate2 cert = new X509Certificate2();
+                X509Store store = new X509Store(StoreName.My, StoreLocation.CurrentUser);
+
+                store.Open(OpenFlags.OpenExistingOnly);
+
+                string subject = Constante.usuario.getSubject();
+                X509Certificate2Collection certificados = store.Certificates;
+                X509Certificate2Collection colecao = certificados.Find(X509FindType.FindBySubjectDistinguishedName, subject, false);
+
+                if (colecao.Count == 0)
+                {
+                    cert.Reset();
+                    throw new Exception("Erro ao assinar documentos. Certificado não selecionado. Verifique se o certificado está instaldo ou conectado.");
+                }
+                cert = colecao[0];
+
+                X509CertificateParser cp = new X509CertificateParser();
+                Org.BouncyCastle.X509.X509Certificate[] chain = new Org.BouncyCastle.X509.X509Certificate[] { cp.ReadCertificate(cert.RawData) };
+                IExternalSignature pks = new X509Certificate2Signature(cert, "SHA-256");
+                // parametros de assinatura
+                PdfSignatureAppearance appearance = stamper.SignatureAppearance;
+                appearance.SetVisibleSignature(new iTextSharp.text.Rectangle(100, 100, 250, 150), reader.NumberOfPages, "Signature");
+                appearance.Render = PdfSignatureAppearance.SignatureRender.NameAndDescription;
+                // Assinatura
+                MakeSignature.SignDetached(appearance, pks, chain, null, null, null, 0, CryptoStandard.Cms);
+
+                // nao esquecer de fechar os streams
+                stamper.Close();
             }
-            X509Certificate2 cert = new X509Certificate2();
-            X509Store store = new X509Store(StoreName.My, StoreLocation.CurrentUser);
-
-            store.Open(OpenFlags.OpenExistingOnly);
-
-            string subject = Constante.usuario.getSubject();
-            X509Certificate2Collection certificados = store.Certificates;
-            X509Certificate2Collection colecao = certificados.Find(X509FindType.FindBySubjectDistinguishedName, subject, false);
-
-            if (colecao.Count == 0)
+            finally
             {
-                cert.Reset();
-                throw new Exception("Erro ao assinar documentos. Certificado não selecionado. Verifique se o certificado está instaldo ou conectado.");
+                saida.Close();
+                reader.Close();
             }
-            cert = colecao[0];
-
-            X509CertificateParser cp = new X509CertificateParser();
-            Org.BouncyCastle.X509.X509Certificate[] chain = new Org.BouncyCastle.X509.X509Certificate[] { cp.ReadCertificate(cert.RawData) };
-            IExternalSignature pks = new X509Certificate2Signature(cert, "SHA-256");
-            // parametros de assinatura
-            PdfSignatureAppearance appearance = stamper.SignatureAppearance;
-            appearance.SetVisibleSignature(new iTextSharp.text.Rectangle(100, 100, 250, 150), reader.NumberOfPages, "Signature");
-            appearance.Render = PdfSignatureAppearance.SignatureRender.NameAndDescription;
-            // Assinatura
-            MakeSignature.SignDetached(appearance, pks, chain, null, null, null, 0, CryptoStandard.Cms);
-
-            // nao esquecer de fechar os streams
-            stamper.Close();
         }
 
         public void SignProntuario(string nomeProntuario)
         {
             PdfReader reader = new PdfReader("C:\\selbevan\\temp\\" + nomeProntuario + ".pdf");
-            PdfStamper stamper = PdfStamper.CreateSignature(reader, new FileStream("C:\\selbevan\\temp\\" + nomeProntuario + "-assinado.pdf", FileMode.Create), '\0');
-
-            if (Constante.usuario.getSubject().Length == 0)
+            FileStream saida = new FileStream("C:\\selbevan\\temp\\" + nomeProntuario + "-assinado.pdf", FileMode.Create);
+            try
             {
-                if (!selectedCertificate())
+                PdfStamper stamper = PdfStamper.CreateSignature(reader, saida, '\0');
+
+                if (Constante.usuario.getSubject().Length == 0)
                 {
-                    throw new Exception("Erro ao assinar documentos. Certificado não selecionado.");
+                    if (!selectedCertificate())
+                    {
+                        throw new Exception("Erro ao assinar documentos. Certificado não selecionado.");
+                    }
                 }
+                X509Certificate2 cert = new X509Certificate2();
+                X509Store store = new X509Store(StoreName.My, StoreLocation.CurrentUser);
+
+                store.Open(OpenFlags.OpenExistingOnly);
+
+                string subject = Constante.usuario.getSubject();
+                X509Certificate2Collection certificados = store.Certificates;
+                X509Certificate2Collection colecao = certificados.Find(X509FindType.FindBySubjectDistinguishedName, subject, false);
+
+                if (colecao.Count == 0)
+                {
+                    cert.Reset();
+                    throw new Exception("Erro ao assinar documentos. Certificado não selecionado. Verifique se o certificado está instaldo ou conectado.");
+                }
+                cert = colecao[0];
+
+                X509CertificateParser cp = new X509CertificateParser();
+                Org.BouncyCastle.X509.X509Certificate[] chain = new Org.BouncyCastle.X509.X509Certificate[] { cp.ReadCertificate(cert.RawData) };
+                IExternalSignature pks = new X509Certificate2Signature(cert, "SHA-256");
+                // parametros de assinatura
+                PdfSignatureAppearance appearance = stamper.SignatureAppearance;
+                appearance.SetVisibleSignature(new iTextSharp.text.Rectangle(100, 100, 250, 150), reader.NumberOfPages, "Signature");
+                appearance.Render = PdfSignatureAppearance.SignatureRender.NameAndDescription;
+                // Assinatura
+                MakeSignature.SignDetached(appearance, pks, chain, null, null, null, 0, CryptoStandard.Cms);
+
+                // nao esquecer de fechar os streams
+                stamper.Close();
             }
-            X509Certificate2 cert = new X509Certificate2();
-            X509Store store = new X509Store(StoreName.My, StoreLocation.CurrentUser);
-
-            store.Open(OpenFlags.OpenExistingOnly);
-
-            string subject = Constante.usuario.getSubject();
-            X509Certificate2Collection certificados = store.Certificates;
-            X509Certificate2Collection colecao = certificados.Find(X509FindType.FindBySubjectDistinguishedName, subject, false);
-
-            if (colecao.Count == 0)
+            finally
             {
-                cert.Reset();
-                throw new Exception("Erro ao assinar documentos. Certificado não selecionado. Verifique se o certificado está instaldo ou conectado.");
+                saida.Close();
+                reader.Close();
             }
-            cert = colecao[0];
-
-            X509CertificateParser cp = new X509CertificateParser();
-            Org.BouncyCastle.X509.X509Certificate[] chain = new Org.BouncyCastle.X509.X509Certificate[] { cp.ReadCertificate(cert.RawData) };
-            IExternalSignature pks = new X509Certificate2Signature(cert, "SHA-256");
-            // parametros de assinatura
-            PdfSignatureAppearance appearance = stamper.SignatureAppearance;
-            appearance.SetVisibleSignature(new iTextSharp.text.Rectangle(100, 100, 250, 150), reader.NumberOfPages, "Signature");
-            appearance.Render = PdfSignatureAppearance.SignatureRender.NameAndDescription;
-            // Assinatura
-            MakeSignature.SignDetached(appearance, pks, chain, null, null, null, 0, CryptoStandard.Cms);
-
-            // nao esquecer de fechar os streams
-            stamper.Close();
         }
 
         public void SignAso(string nomeAso)
         {
             PdfReader reader = new PdfReader("C:\\selbevan\\temp\\" + nomeAso + ".pdf");
-            PdfStamper stamper = PdfStamper.CreateSignature(reader, new FileStream("C:\\selbevan\\temp\\" + nomeAso + "-assinado.pdf", FileMode.Create), '\0');
-
-            if (Constante.usuario.getSubject().Length == 0)
+            FileStream saida = new FileStream("C:\\selbevan\\temp\\" + nomeAso + "-assinado.pdf", FileMode.Create);
+            try
             {
-                if (!selectedCertificate())
+                PdfStamper stamper = PdfStamper.CreateSignature(reader, saida, '\0');
+
+                if (Constante.usuario.getSubject().Length == 0)
                 {
-                    throw new Exception("Erro ao assinar documentos. Certificado não selecionado.");
+                    if (!selectedCertificate())
+                    {
+                        throw new Exception("Erro ao assinar documentos. Certificado não selecionado.");
+                    }
                 }
+                X509Certificate2 cert = new X509Certificate2();
+                X509Store store = new X509Store(StoreName.My, StoreLocation.CurrentUser);
+
+                store.Open(OpenFlags.OpenExistingOnly);
+
+                string subject = Constante.usuario.getSubject();
+                X509Certificate2Collection certificados = store.Certificates;
+                X509Certificate2Collection colecao = certificados.Find(X509FindType.FindBySubjectDistinguishedName, subject, false);
+
+                if (colecao.Count == 0)
+                {
+                    cert.Reset();
+                    throw new Exception("Erro ao assinar documentos. Certificado não selecionado. Verifique se o certificado está instaldo ou conectado.");
+                }
+                cert = colecao[0];
+
+                X509CertificateParser cp = new X509CertificateParser();
+                Org.BouncyCastle.X509.X509Certificate[] chain = new Org.BouncyCastle.X509.X509Certificate[] { cp.ReadCertificate(cert.RawData) };
+                IExternalSignature pks = new X509Certificate2Signature(cert, "SHA-256");
+                // parametros de assinatura
+                PdfSignatureAppearance appearance = stamper.SignatureAppearance;
+                appearance.SetVisibleSignature(new iTextSharp.text.Rectangle(100, 100, 250, 150), reader.NumberOfPages, "Signature");
+                appearance.Render = PdfSignatureAppearance.SignatureRender.NameAndDescription;
+                // Assinatura
+                MakeSignature.SignDetached(appearance, pks, chain, null, null, null, 0, CryptoStandard.Cms);
+
+                // nao esquecer de fechar os streams
+                stamper.Close();
             }
-            X509Certificate2 cert = new X509Certificate2();
-            X509Store store = new X509Store(StoreName.My, StoreLocation.CurrentUser);
-
-            store.Open(OpenFlags.OpenExistingOnly);
-
-            string subject = Constante.usuario.getSubject();
-            X509Certificate2Collection certificados = store.Certificates;
-            X509Certificate2Collection colecao = certificados.Find(X509FindType.FindBySubjectDistinguishedName, subject, false);
-
-            if (colecao.Count == 0)
+            finally
             {
-                cert.Reset();
-                throw new Exception("Erro ao assinar documentos. Certificado não selecionado. Verifique se o certificado está instaldo ou conectado.");
+                saida.Close();
+                reader.Close();
             }
-            cert = colecao[0];
-
-            X509CertificateParser cp = new X509CertificateParser();
-            Org.BouncyCastle.X509.X509Certificate[] chain = new Org.BouncyCastle.X509.X509Certificate[] { cp.ReadCertificate(cert.RawData) };
-            IExternalSignature pks = new X509Certificate2Signature(cert, "SHA-256");
-            // parametros de assinatura
-            PdfSignatureAppearance appearance = stamper.SignatureAppearance;
-            appearance.SetVisibleSignature(new iTextSharp.text.Rectangle(100, 100, 250, 150), reader.NumberOfPages, "Signature");
-            appearance.Render = PdfSignatureAppearance.SignatureRender.NameAndDescription;
-            // Assinatura
-            MakeSignature.SignDetached(appearance, pks, chain, null, null, null, 0, CryptoStandard.Cms);
-
-            // nao esquecer de fechar os streams
-            stamper.Close();
         }
 
         public void SignAudiometria(string nomeAudiometria)
         {
             PdfReader reader = new PdfReader("C:\\selbevan\\temp\\" + nomeAudiometria + ".pdf");
-            PdfStamper stamper = PdfStamper.CreateSignature(reader, new FileStream("C:\\selbevan\\temp\\" + nomeAudiometria + "-assinado.pdf", FileMode.Create), '\0');
-
-            if (Constante.usuario.getSubject().Length == 0)
+            FileStream saida = new FileStream("C:\\selbevan\\temp\\" + nomeAudiometria + "-assinado.pdf", FileMode.Create);
+            try
             {
-                if (!selectedCertificate())
+                PdfStamper stamper = PdfStamper.CreateSignature(reader, saida, '\0');
+
+                if (Constante.usuario.getSubject().Length == 0)
                 {
-                    throw new Exception("Erro ao assinar documentos. Certificado não selecionado.");
+                    if (!selectedCertificate())
+                    {
+                        throw new Exception("Erro ao assinar documentos. Certificado não selecionado.");
+                    }
                 }
+                X509Certificate2 cert = new X509Certificate2();
+                X509Store store = new X509Store(StoreName.My, StoreLocation.CurrentUser);
+
+                store.Open(OpenFlags.OpenExistingOnly);
+
+                string subject = Constante.usuario.getSubject();
+                X509Certificate2Collection certificados = store.Certificates;
+                X509Certificate2Collection colecao = certificados.Find(X509FindType.FindBySubjectDistinguishedName, subject, false);
+
+                if (colecao.Count == 0)
+                {
+                    cert.Reset();
+                    throw new Exception("Erro ao assinar documentos. Certificado não selecionado. Verifique se o certificado está instaldo ou conectado.");
+                }
+                cert = colecao[0];
+
+                X509CertificateParser cp = new X509CertificateParser();
+                Org.BouncyCastle.X509.X509Certificate[] chain = new Org.BouncyCastle.X509.X509Certificate[] { cp.ReadCertificate(cert.RawData) };
+                IExternalSignature pks = new X509Certificate2Signature(cert, "SHA-256");
+                // parametros de assinatura
+                PdfSignatureAppearance appearance = stamper.SignatureAppearance;
+                appearance.SetVisibleSignature(new iTextSharp.text.Rectangle(100, 100, 250, 150), reader.NumberOfPages, "Signature");
+                appearance.Render = PdfSignatureAppearance.SignatureRender.NameAndDescription;
+                // Assinatura
+                MakeSignature.SignDetached(appearance, pks, chain, null, null, null, 0, CryptoStandard.Cms);
+
+                // nao esquecer de fechar os streams
+                stamper.Close();
             }
-            X509Certificate2 cert = new X509Certificate2();
-            X509Store store = new X509Store(StoreName.My, StoreLocation.CurrentUser);
-
-            store.Open(OpenFlags.OpenExistingOnly);
-
-            string subject = Constante.usuario.getSubject();
-            X509Certificate2Collection certificados = store.Certificates;
-            X509Certificate2Collection colecao = certificados.Find(X509FindType.FindBySubjectDistinguishedName, subject, false);
-
-            if (colecao.Count == 0)
+            finally
             {
-                cert.Reset();
-                throw new Exception("Erro ao assinar documentos. Certificado não selecionado. Verifique se o certificado está instaldo ou conectado.");
+                saida.Close();
+                reader.Close();
             }
-            cert = colecao[0];
-
-            X509CertificateParser cp = new X509CertificateParser();
-            Org.BouncyCastle.X509.X509Certificate[] chain = new Org.BouncyCastle.X509.X509Certificate[] { cp.ReadCertificate(cert.RawData) };
-            IExternalSignature pks = new X509Certificate2Signature(cert, "SHA-256");
-            // parametros de assinatura
-            PdfSignatureAppearance appearance = stamper.SignatureAppearance;
-            appearance.SetVisibleSignature(new iTextSharp.text.Rectangle(100, 100, 250, 150), reader.NumberOfPages, "Signature");
-            appearance.Render = PdfSignatureAppearance.SignatureRender.NameAndDescription;
-            // Assinatura
-            MakeSignature.SignDetached(appearance, pks, chain, null, null, null, 0, CryptoStandard.Cms);
-
-            // nao esquecer de fechar os streams
-            stamper.Close();
         }
         private async void btnRefresh_ClickAsync(object sender, EventArgs e)
         {

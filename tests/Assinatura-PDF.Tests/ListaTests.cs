@@ -36,7 +36,7 @@ namespace Assinatura_PDF.Tests
                 Assert.True(notifyIcon.Visible);
 
                 // Under Mono, Show() raises Resize while the window manager still has the window iconic, so
-                // Form1_Resize hides it again; the restore is checked up to what Mono lets it do.
+                // FrmProntuario_Resize hides it again; the restore is checked up to what Mono lets it do.
                 typeof(FrmProntuario).GetMethod("notifyIcon_MouseDoubleClick", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(tela.form, new object[] { notifyIcon, new MouseEventArgs(MouseButtons.Left, 2, 0, 0, 0) });
                 tela.esperar(() => tela.form.WindowState == FormWindowState.Normal);
                 Assert.False(notifyIcon.Visible);

@@ -186,7 +186,7 @@ namespace Assinatura_PDF.Classes
             this.Text = "Prontuários";
             this.FormClosed += new System.Windows.Forms.FormClosedEventHandler(this.FrmProntuario_FormClosed);
             this.Shown += new System.EventHandler(this.FrmProntuario_Shown);
-            this.Resize += new System.EventHandler(this.Form1_Resize);
+            this.Resize += new System.EventHandler(this.FrmProntuario_Resize);
             ((System.ComponentModel.ISupportInitialize)(this.DbGrid)).EndInit();
             this.ResumeLayout(false);
             this.PerformLayout();

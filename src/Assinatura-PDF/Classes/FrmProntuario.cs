@@ -21,7 +21,7 @@ namespace Assinatura_PDF.Classes
             
         }
 
-        private void Form1_Resize(object sender, EventArgs e)
+        private void FrmProntuario_Resize(object sender, EventArgs e)
         {
             if (WindowState == FormWindowState.Minimized)
             {

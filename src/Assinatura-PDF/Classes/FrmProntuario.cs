@@ -50,7 +50,6 @@ namespace Assinatura_PDF.Classes
                         throw new Exception("Erro ao assinar documentos. Certificado não selecionado.");
                     }
                 }
-                X509Certificate2 cert = new X509Certificate2();
                 X509Store store = new X509Store(StoreName.My, StoreLocation.CurrentUser);
 
                 store.Open(OpenFlags.OpenExistingOnly);
@@ -61,10 +60,9 @@ namespace Assinatura_PDF.Classes
 
                 if (colecao.Count == 0)
                 {
-                    cert.Reset();
                     throw new Exception("Erro ao assinar documentos. Certificado não selecionado. Verifique se o certificado está instaldo ou conectado.");
                 }
-                cert = colecao[0];
+                X509Certificate2 cert = colecao[0];
 
                 X509CertificateParser cp = new X509CertificateParser();
                 Org.BouncyCastle.X509.X509Certificate[] chain = new Org.BouncyCastle.X509.X509Certificate[] { cp.ReadCertificate(cert.RawData) };
@@ -101,7 +99,6 @@ namespace Assinatura_PDF.Classes
                         throw new Exception("Erro ao assinar documentos. Certificado não selecionado.");
                     }
                 }
-                X509Certificate2 cert = new X509Certificate2();
                 X509Store store = new X509Store(StoreName.My, StoreLocation.CurrentUser);
 
                 store.Open(OpenFlags.OpenExistingOnly);
@@ -112,10 +109,9 @@ namespace Assinatura_PDF.Classes
 
                 if (colecao.Count == 0)
                 {
-                    cert.Reset();
                     throw new Exception("Erro ao assinar documentos. Certificado não selecionado. Verifique se o certificado está instaldo ou conectado.");
                 }
-                cert = colecao[0];
+                X509Certificate2 cert = colecao[0];
 
                 X509CertificateParser cp = new X509CertificateParser();
                 Org.BouncyCastle.X509.X509Certificate[] chain = new Org.BouncyCastle.X509.X509Certificate[] { cp.ReadCertificate(cert.RawData) };
@@ -152,7 +148,6 @@ namespace Assinatura_PDF.Classes
                         throw new Exception("Erro ao assinar documentos. Certificado não selecionado.");
                     }
                 }
-                X509Certificate2 cert = new X509Certificate2();
                 X509Store store = new X509Store(StoreName.My, StoreLocation.CurrentUser);
 
                 store.Open(OpenFlags.OpenExistingOnly);
@@ -163,10 +158,9 @@ namespace Assinatura_PDF.Classes
 
                 if (colecao.Count == 0)
                 {
-                    cert.Reset();
                     throw new Exception("Erro ao assinar documentos. Certificado não selecionado. Verifique se o certificado está instaldo ou conectado.");
                 }
-                cert = colecao[0];
+                X509Certificate2 cert = colecao[0];
 
                 X509CertificateParser cp = new X509CertificateParser();
                 Org.BouncyCastle.X509.X509Certificate[] chain = new Org.BouncyCastle.X509.X509Certificate[] { cp.ReadCertificate(cert.RawData) };
@@ -203,7 +197,6 @@ namespace Assinatura_PDF.Classes
                         throw new Exception("Erro ao assinar documentos. Certificado não selecionado.");
                     }
                 }
-                X509Certificate2 cert = new X509Certificate2();
                 X509Store store = new X509Store(StoreName.My, StoreLocation.CurrentUser);
 
                 store.Open(OpenFlags.OpenExistingOnly);
@@ -214,10 +207,9 @@ namespace Assinatura_PDF.Classes
 
                 if (colecao.Count == 0)
                 {
-                    cert.Reset();
                     throw new Exception("Erro ao assinar documentos. Certificado não selecionado. Verifique se o certificado está instaldo ou conectado.");
                 }
-                cert = colecao[0];
+                X509Certificate2 cert = colecao[0];
 
                 X509CertificateParser cp = new X509CertificateParser();
                 Org.BouncyCastle.X509.X509Certificate[] chain = new Org.BouncyCastle.X509.X509Certificate[] { cp.ReadCertificate(cert.RawData) };
@@ -248,13 +240,11 @@ namespace Assinatura_PDF.Classes
             Cursor.Current = Cursors.WaitCursor;
             try
             {
-                JObject retorno = new JObject();
-
                 HttpConnect conn = new HttpConnect();
                 conn.addPath("Prontuario/getProntuarioAssinar");
                 conn.addParam("id", Constante.usuario.getId().ToString());
 
-                retorno = await conn.PostAsync();
+                JObject retorno = await conn.PostAsync();
                 prontuarioList = retorno["value"];
                 DbGrid.Rows.Clear();
                 for (var i = 0; i < prontuarioList.Count(); i++)
@@ -309,7 +299,6 @@ namespace Assinatura_PDF.Classes
                             SignDocumento(nomeAso);
                             SignDocumento(nomeProntuario);
 
-                            JObject retorno = new JObject();
 
 
 
@@ -319,7 +308,7 @@ namespace Assinatura_PDF.Classes
                             conn.addFile("ASO", "C:\\selbevan\\temp\\" + nomeAso + "-assinado.pdf");
                             conn.addFile("Prontuario", "C:\\selbevan\\temp\\" + nomeProntuario + "-assinado.pdf");
 
-                            retorno = await conn.PostAsync();
+                            await conn.PostAsync();
                             Alert.messagem("Assinado", "Documentos assinados com Sucesso!");
                         }
                         else
@@ -334,14 +323,13 @@ namespace Assinatura_PDF.Classes
                             }
 
                             SignDocumento(nomeAudiometria);
-                            JObject retorno = new JObject();
 
                             HttpConnect conn = new HttpConnect();
                             conn.addPath("Audiometria/sendDocumentosAssinados");
                             conn.addParam("id", idProntuario);
                             conn.addFile("Audiometria", "C:\\selbevan\\temp\\" + nomeAudiometria + "-assinado.pdf");
 
-                            retorno = await conn.PostAsync();
+                            await conn.PostAsync();
                             Alert.messagem("Assinado", "Documentos assinados com Sucesso!");
 
                         }
@@ -386,7 +374,6 @@ namespace Assinatura_PDF.Classes
 
         private bool selectedCertificate() {
             bool certificadoSelecionado = false;
-            X509Certificate2 cert = new X509Certificate2();
             X509Store store = new X509Store(StoreName.My, StoreLocation.CurrentUser);
 
             store.Open(OpenFlags.OpenExistingOnly);
@@ -396,7 +383,7 @@ namespace Assinatura_PDF.Classes
 
             if (coleta.Count > 0)
             {
-                cert = coleta[0];
+                X509Certificate2 cert = coleta[0];
                 certificadoSelecionado = true;
                 Constante.usuario.setSubject(cert.Subject);
                 lblCertificadoSelecionado.Text = cert.Subject;

@@ -26,8 +26,7 @@ namespace Assinatura_PDF.Tests
             Assert.Equal("SHA256", pkcs7.GetHashAlgorithm());
             Assert.Contains(medico, pkcs7.SigningCertificate.SubjectDN.ToString());
             Assert.Equal(reader.NumberOfPages, (int)reader.AcroFields.GetFieldPositions(nome)[0]);
-            var texto = Encoding.ASCII.GetString(reader.GetPageContent(1));
-            return texto;
+            return Encoding.ASCII.GetString(reader.GetPageContent(1));
         }
 
         private static void assinarLinha(Tela tela, string id)
